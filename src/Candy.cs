@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class Candy : MonoBehaviour
+{
+    public int[] rgbValues;
+    public bool isError;
+    public bool shouldDie;
+    // Start is called before the first frame update
+    void Start()
+    {
+        Dispatcher.AddListener("OnMachineInit", KillMe);
+    }
+
+    private void KillMe()
+    {
+        Dispatcher.RemoveListener("OnMachineInit", KillMe);
+        shouldDie = true;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (shouldDie)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    public void SetColor(Color32 aColor)
+    {
+        rgbValues = new int[] { aColor.r, aColor.g, aColor.b };
+        gameObject.GetComponent<SpriteRenderer>().color = aColor;
+    }
+}
