@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ObviNo.EventManager;
 
 /// <summary> Class allows events to be dispatched without arguments. </summary>
 public static class Dispatcher

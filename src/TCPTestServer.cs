@@ -1,7 +1,7 @@
 /*
  * Runs a text-command test server on a background thread at the loopback address, port 8052,
  * serving one client at a time. Each received chunk is decoded as ASCII. A "G0" message sets a new
- * target for soccerShoe, and "M100" and "M101" reply with soccerBall's scaled x or y as a 4-byte
+ * target for soccerShoe, and "M100" and "M101" reply with soccerBall's scaled x or z as a 4-byte
  * float. OnDestroy stops the listener and aborts the thread.
  */
 using System;
@@ -94,8 +94,8 @@ public class TCPTestServer : MonoBehaviour
 							}
 							else if(clientMessage.Contains("M101"))
 							{
-								// y is divided by 29, so a y of 14.5 is sent as 0.5.
-								SendTcpMessage((float)soccerBall.y / 29.0f);
+								// z is divided by 29, so a z of 14.5 is sent as 0.5.
+								SendTcpMessage((float)soccerBall.z / 29.0f);
 							}
 						} 					 
 					} 

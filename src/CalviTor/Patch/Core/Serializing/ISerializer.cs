@@ -1,0 +1,12 @@
+/*
+ * Turns objects into text and back.
+ */
+namespace CalviTor.Patch.Core.Serializing
+{
+    public interface ISerializer
+    {
+        string Serialize<TObject>(TObject obj);
+
+        TObject Deserialize<TObject>(string data);
+    }
+}
