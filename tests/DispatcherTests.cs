@@ -20,11 +20,7 @@ public class DispatcherTests
         Dispatcher<int, int, int>.AddListener("Three", three);
         Dispatcher<int, int, int, int>.AddListener("Four", four);
 
-        Dispatcher.Broadcast("None");
-        Dispatcher<int>.Broadcast("One", 1);
-        Dispatcher<int, int>.Broadcast("Two", 1, 1);
-        Dispatcher<int, int, int>.Broadcast("Three", 1, 1, 1);
-        Dispatcher<int, int, int, int>.Broadcast("Four", 1, 1, 1, 1);
+        BroadcastAll();
         Assert.Equal("-1234", heard);
 
         Dispatcher.RemoveListener("None", none);
@@ -32,12 +28,17 @@ public class DispatcherTests
         Dispatcher<int, int>.RemoveListener("Two", two);
         Dispatcher<int, int, int>.RemoveListener("Three", three);
         Dispatcher<int, int, int, int>.RemoveListener("Four", four);
+        BroadcastAll();
+        Assert.Equal("-1234", heard);
+    }
+
+    static void BroadcastAll()
+    {
         Dispatcher.Broadcast("None");
         Dispatcher<int>.Broadcast("One", 1);
         Dispatcher<int, int>.Broadcast("Two", 1, 1);
         Dispatcher<int, int, int>.Broadcast("Three", 1, 1, 1);
         Dispatcher<int, int, int, int>.Broadcast("Four", 1, 1, 1, 1);
-        Assert.Equal("-1234", heard);
     }
 
     [Fact]

@@ -4,12 +4,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using CalviTor.Patch.Core.Client.Progresses;
-using CalviTor.Patch.Core.Versioning;
 using CalviTor.Patch.Utilities;
 using CalviTor.Patch.Utilities.Serializing;
 using UnityEngine;
 using Xunit;
 using LauncherDispatcher = CalviTor.Patch.Launcher.Scripts.Dispatcher;
+using Version = CalviTor.Patch.Core.Versioning.Version;
 
 public class PatchTests : SceneTest
 {
@@ -17,17 +17,17 @@ public class PatchTests : SceneTest
     public void SerializerWritesVersionsAsPlainStringsAndReadsThemBack()
     {
         var serializer = new NewtonsoftSerializer();
-        string json = serializer.Serialize(new PatchScene.Release { Version = new CalviTor.Patch.Core.Versioning.Version("2.10.0.7") });
+        string json = serializer.Serialize(new PatchScene.Release { Version = new Version("2.10.0.7") });
         Assert.Equal("{" + Environment.NewLine + "  \"Version\": \"2.10.0.7\"" + Environment.NewLine + "}", json);
         var version = serializer.Deserialize<PatchScene.Release>(json).Version;
-        Assert.IsType<CalviTor.Patch.Core.Versioning.Version>(version);
+        Assert.IsType<Version>(version);
         Assert.Equal("2.10.0.7", version.ToString());
     }
 
     [Fact]
     public void MalformedVersionIsRefused()
     {
-        Assert.Throws<FormatException>(() => new CalviTor.Patch.Core.Versioning.Version("1.2.x"));
+        Assert.Throws<FormatException>(() => new Version("1.2.x"));
     }
 
     [Fact]

@@ -2,7 +2,6 @@
  * The scenes, built in code as a Unity scene would hold them: GameObjects, their components and
  * the fields set on them. Each public field is a part that the tests reach.
  */
-using System;
 using System.Threading;
 using CalviTor.Patch.Core.Client.Progresses;
 using CalviTor.Patch.Core.Versioning;
@@ -152,7 +151,7 @@ public class PatchScene
             dispatcher.Invoke(() =>
             {
                 var serializer = new NewtonsoftSerializer();
-                string json = serializer.Serialize(new Release { Version = new CalviTor.Patch.Core.Versioning.Version("1.2.3") });
+                string json = serializer.Serialize(new Release { Version = new Version("1.2.3") });
                 Debug.Log(json);
                 Debug.Log("Read back version " + serializer.Deserialize<Release>(json).Version);
             });

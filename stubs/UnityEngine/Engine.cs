@@ -11,8 +11,8 @@ namespace UnityEngine
     {
         static readonly System.Random generator = new System.Random();
 
-        /// <summary> A number in [0, 1). </summary>
-        public static float value { get { return (float)generator.NextDouble(); } }
+        /// <summary> A number in [0, 1): 24 random bits, which a float holds exactly. </summary>
+        public static float value { get { return generator.Next(1 << 24) / 16777216f; } }
     }
 
     public static class Time
