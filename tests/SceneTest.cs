@@ -21,12 +21,16 @@ public abstract class SceneTest : IDisposable
         FrameLoop.Run((int)Math.Ceiling(seconds / FrameLoop.fixedStep));
     }
 
-    /// <summary> Runs frames until the condition holds, for at most a minute of scene time. </summary>
+    /// <summary>
+    /// Runs frames until the condition holds, for at most a minute of scene time, giving the
+    /// server's thread a millisecond a frame to take in what the client sent.
+    /// </summary>
     protected static void RunUntil(Func<bool> condition)
     {
         for (int frame = 0; !condition(); frame++)
         {
             Assert.True(frame < 600, "the scene never got there");
+            Thread.Sleep(1);
             FrameLoop.Run(1);
         }
     }

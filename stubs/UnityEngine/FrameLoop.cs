@@ -64,17 +64,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary> Behaviours that join the scene during a frame begin on the next one. </summary>
         static void RunFrame()
         {
-            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            var behaviours = Behaviours();
+            foreach (var behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
                 if (Call(behaviour, "Start") is IEnumerator routine)
                     behaviour.StartCoroutine(routine);
             }
-            foreach (var behaviour in Behaviours().Where(b => b.started))
+            foreach (var behaviour in behaviours)
                 Call(behaviour, "Update");
-            foreach (var behaviour in Behaviours())
+            foreach (var behaviour in behaviours)
             {
                 foreach (var coroutine in behaviour.coroutines.ToArray())
                 {
@@ -82,7 +84,7 @@ namespace UnityEngine
                         behaviour.coroutines.Remove(coroutine);
                 }
             }
-            foreach (var behaviour in Behaviours())
+            foreach (var behaviour in behaviours)
                 Call(behaviour, "OnGUI");
             LeaveDestroyed();
         }
