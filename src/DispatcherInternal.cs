@@ -39,11 +39,11 @@ namespace ObviNo.EventManager
             }
         }
 
-        /// <summary> Refuses a removal from an event type without listeners, or of another signature. </summary>
+        /// <summary> Refuses a removal from an event type that has no entry, or of another signature. </summary>
         public static void OnListenerRemoving(string eventType, Delegate listenerBeingRemoved)
         {
             Delegate d;
-            if (!eventTable.TryGetValue(eventType, out d) || d == null)
+            if (!eventTable.TryGetValue(eventType, out d))
             {
                 throw new ArgumentException(string.Format("Event {0} has no listeners to remove.", eventType));
             }

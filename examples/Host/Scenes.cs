@@ -18,7 +18,6 @@ using UnityEngine.UI;
 public class SorterScene
 {
     public ServoArmServer server;
-    public CandyGenerator generator;
     public ColorSensor colorSensor;
     public QualityChecker qualityChecker;
     public ErrorChecker normalBin;
@@ -33,7 +32,7 @@ public class SorterScene
         candy.AddComponent<Rigidbody2D>();
         candy.AddComponent<Collider2D>();
 
-        generator = new GameObject("Candy generator").AddComponent<CandyGenerator>();
+        var generator = new GameObject("Candy generator").AddComponent<CandyGenerator>();
         generator.pin = 2;
         generator.candyPrefab = candy;
         generator.potentialColors = new Color32[]
