@@ -17,6 +17,13 @@ public class Candy : MonoBehaviour
         shouldDie = true;
     }
 
+    // A candy that a checker or bin destroyed leaves the init event here; one that KillMe ended has left it already.
+    private void OnDestroy()
+    {
+        if (!shouldDie)
+            Dispatcher.RemoveListener("OnMachineInit", KillMe);
+    }
+
     // Update is called once per frame
     void Update()
     {

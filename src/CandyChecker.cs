@@ -16,7 +16,9 @@ public class CandyChecker : MonoBehaviour
     void CheckCandy(Collider2D collision)
     {
         Candy aCandy = collision.gameObject.GetComponent<Candy>();
-        if (aCandy == null) return;
+        // A candy already checked has its collider off, so the stay or exit message that
+        // follows before it is destroyed does not count it again.
+        if (aCandy == null || !collision.enabled) return;
         if(aCandy.rgbValues[0] == targetColor[0] && aCandy.rgbValues[1] == targetColor[1] && aCandy.rgbValues[2] == targetColor[2])
         {
             correctCount += 1;
@@ -29,6 +31,7 @@ public class CandyChecker : MonoBehaviour
                 aCandy.rgbValues[0] + ", " + aCandy.rgbValues[1] + ", " + aCandy.rgbValues[2] + 
                 " VS " + targetColor[0] + ", " + targetColor[1] + ", " + targetColor[2]);
         }
+        collision.enabled = false;
         Destroy(aCandy.gameObject);
     }
     

@@ -25,7 +25,7 @@ public class CandyGenerator : OutputDevice
     {
         GameObject newObj = Instantiate(candyPrefab, transform.position, transform.rotation);
         Candy aCandy = newObj.GetComponent<Candy>();
-        Color32 newColor = potentialColors[(int)(Random.value * potentialColors.Length)];
+        Color32 newColor = potentialColors[Random.Range(0, potentialColors.Length)];
 
         if (Random.value < errorRate) // generate error
         {

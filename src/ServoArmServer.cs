@@ -142,9 +142,14 @@ public class ServoArmServer : MonoBehaviour
                                 // below then closes the client and waits for a new one.
                                 stream.ReadTimeout = serverTimeoutMs;
                                 int length;
+                                // A command whose value bytes have not all arrived is kept at the
+                                // front of the buffer, and the next read appends to it.
+                                int kept = 0;
                                 // Read incoming stream into byte arrary. 					
-                                while (connectedTcpClient.Connected && (length = stream.Read(bytes, 0, bytes.Length)) != 0)
+                                while (connectedTcpClient.Connected && (length = stream.Read(bytes, kept, bytes.Length - kept)) != 0)
                                 {
+                                    length += kept;
+                                    kept = 0;
                                     var incomingData = new byte[length];
                                     Array.Copy(bytes, 0, incomingData, 0, length);
                                     foreach (var b in incomingData)
@@ -183,6 +188,12 @@ public class ServoArmServer : MonoBehaviour
                                                 sensorValueBytes[sIndex] = (byte)Mathf.RoundToInt((float)sensors[sIndex].value);
                                             }
                                             SendTcpMessage(sensorValueBytes);
+                                        }
+                                        else if((incomingData[i] == kWriteServos || incomingData[i] == kWriteDigitalPin) && i + 2 >= incomingData.Length)
+                                        {
+                                            kept = incomingData.Length - i;
+                                            Array.Copy(incomingData, i, bytes, 0, kept);
+                                            break;
                                         }
                                         else if(incomingData[i] == kWriteServos)
                                         {

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using ObviNo.EventManager;
@@ -56,6 +57,7 @@ public class TCPTestServer : MonoBehaviour
 			{ 
 				// Get a stream object for reading 				
 				using (connectedTcpClient = tcpListener.AcceptTcpClient())
+				try
 				{     						
 					using (NetworkStream stream = connectedTcpClient.GetStream()) 
 					{ 		
@@ -82,9 +84,13 @@ public class TCPTestServer : MonoBehaviour
 								{
 									Debug.Log(inputMessage);
 								}
-								if(inputMessages[0].Contains("G0"))
+								// Coordinates take a dot as decimal mark whatever the machine's language. A
+								// G0 without both coordinates, or with one that isn't a number, is ignored.
+								if(inputMessages[0].Contains("G0") && inputMessages.Length > 2
+									&& float.TryParse(inputMessages[1].Replace("X", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out float targetX)
+									&& float.TryParse(inputMessages[2].Replace("Y", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out float targetY))
 								{
-									soccerShoe.SetNewFastTarget(float.Parse(inputMessages[1].Replace("X", "")), float.Parse(inputMessages[2].Replace("Y", "")));
+									soccerShoe.SetNewFastTarget(targetX, targetY);
 								}
 							}
 							else if(clientMessage.Contains("M100"))
@@ -99,6 +105,11 @@ public class TCPTestServer : MonoBehaviour
 							}
 						} 					 
 					} 
+				}
+				catch (IOException ioException)
+				{
+					// A client that drops the connection ends only its own session.
+					Debug.Log("IOException " + ioException);
 				}
 			} 
 		}         

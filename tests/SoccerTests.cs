@@ -1,6 +1,9 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -15,11 +18,33 @@ public class SoccerTests : SceneTest
     }
 
     [Fact]
-    public void G0SetsTheShoesFastTarget()
+    public void G0SetsTheShoesFastTargetAndIgnoresOneWithoutBothCoordinates()
     {
-        Connect().Write(Encoding.ASCII.GetBytes("G0 X3 Y10"), 0, 9);
-        var shoe = scene.server.soccerShoe;
-        RunUntil(() => shoe.x == 4.5f && shoe.z == 11.5f);
+        var culture = CultureInfo.DefaultThreadCurrentCulture;
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Connect().Write(Encoding.ASCII.GetBytes("G0 X3"), 0, 5);
+            Thread.Sleep(100);
+            stream.Write(Encoding.ASCII.GetBytes("G0 X3.5 Y10"), 0, 11);
+            var shoe = scene.server.soccerShoe;
+            RunUntil(() => shoe.x == 5f && shoe.z == 11.5f);
+        }
+        finally
+        {
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void AClientThatResetsTheConnectionLeavesTheServerServing()
+    {
+        Connect().Close();
+        var client = new TcpClient("127.0.0.1", 8052);
+        Thread.Sleep(100);
+        client.Client.Close(0);
+        Connect();
+        Assert.Equal(0.5f, Ask("M100"));
     }
 
     [Fact]

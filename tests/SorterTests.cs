@@ -131,6 +131,12 @@ public class SorterTests : SceneTest
         Seconds(2);
         Assert.Equal(1f, servo.currentPosition);
         Assert.Equal(servo.maxAngle, servo.transform.localEulerAngles.z);
+
+        stream.Write(new[] { ServoArmServer.kWriteServos, (byte)1 }, 0, 2);
+        Thread.Sleep(100);
+        Sensors(0);
+        Seconds(4);
+        Assert.Equal(0f, servo.currentPosition);
     }
 
     [Fact]
@@ -187,6 +193,8 @@ public class SorterTests : SceneTest
         var candy = Dispense();
         Enter(scene.colorSensor, candy);
         Assert.Equal(candy.rgbValues, scene.colorSensor.rgbSensors.Select(s => s.value));
+        Enter(scene.colorSensor, Dispense(), "OnTriggerExit2D");
+        Assert.Equal(candy.rgbValues, scene.colorSensor.rgbSensors.Select(s => s.value));
         Enter(scene.colorSensor, candy, "OnTriggerExit2D");
         Assert.All(scene.colorSensor.rgbSensors, s => Assert.Equal(0, s.value));
 
@@ -204,7 +212,8 @@ public class SorterTests : SceneTest
         var candy = Dispense();
         int index = Array.FindIndex(Generator.potentialColors, c => c.r == candy.rgbValues[0] && c.g == candy.rgbValues[1] && c.b == candy.rgbValues[2]);
         var checker = Order.colorCheckers[index];
-        Enter(checker, candy);
+        checker.gameObject.SendMessage("OnTriggerEnter2D", candy.GetComponent<Collider2D>());
+        Enter(checker, candy, "OnTriggerExit2D");
         Assert.Equal(1, checker.correctCount);
         Assert.False(candy);
 

@@ -24,6 +24,7 @@ namespace UnityEngine
 
     public class Collider2D : Component
     {
+        public bool enabled = true;
     }
 }
 

@@ -13,6 +13,9 @@ namespace UnityEngine
 
         /// <summary> A number in [0, 1): 24 random bits, which a float holds exactly. </summary>
         public static float value { get { return generator.Next(1 << 24) / 16777216f; } }
+
+        /// <summary> An int from min up to, not including, max. </summary>
+        public static int Range(int min, int max) { return generator.Next(min, max); }
     }
 
     public static class Time
