@@ -182,10 +182,9 @@ public class ServoArmServer : MonoBehaviour
                                             var sensorValueBytes = new byte[sensors.Length];
                                             for(int sIndex = 0; sIndex < sensors.Length; sIndex++)
                                             {
-                                                // Each sensor value is rounded to an int and cast to
-                                                // a byte, so 37.6 becomes 38. Values above 255 keep
-                                                // only their low 8 bits, so 300 becomes 44.
-                                                sensorValueBytes[sIndex] = (byte)Mathf.RoundToInt((float)sensors[sIndex].value);
+                                                // Each sensor value is cast to a byte. Values above
+                                                // 255 keep only their low 8 bits, so 300 becomes 44.
+                                                sensorValueBytes[sIndex] = (byte)sensors[sIndex].value;
                                             }
                                             SendTcpMessage(sensorValueBytes);
                                         }

@@ -46,15 +46,15 @@ public class SolenoidPusher : OutputDevice
 			}
 			// The target fraction is pwmValue/255. For example, 255 drives the pusher to 1, which
 			// is 0.1 along the axis with the default limits.
-			if (currentPosition != ((float)pwmValue / 255f))
+			if (currentPosition != pwmUnit)
 			{
 				angles = Vector3.zero;
 				float max = maxVelocity * Time.deltaTime;
-				float diff = Mathf.Abs(currentPosition - ((float)pwmValue / 255f));
+				float diff = Mathf.Abs(currentPosition - pwmUnit);
 				// The step is limited to the remaining distance, so the pusher stops exactly at
 				// the target.
 				float clampedMax = Mathf.Min(max, diff);
-				currentPosition += clampedMax * ((currentPosition > ((float)pwmValue / 255f)) ? -1 : 1);
+				currentPosition += clampedMax * ((currentPosition > pwmUnit) ? -1 : 1);
 				angles[movementAxis] = minPosition + (currentPosition * (maxPosition - minPosition));
 				childPusher.localPosition = angles;
 			}

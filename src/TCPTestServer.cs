@@ -96,12 +96,12 @@ public class TCPTestServer : MonoBehaviour
 							else if(clientMessage.Contains("M100"))
 							{
 								// x is divided by 14, so an x of 7 is sent as 0.5.
-								SendTcpMessage((float)soccerBall.x / 14f);
+								SendTcpMessage(soccerBall.x / 14f);
 							}
 							else if(clientMessage.Contains("M101"))
 							{
 								// z is divided by 29, so a z of 14.5 is sent as 0.5.
-								SendTcpMessage((float)soccerBall.z / 29.0f);
+								SendTcpMessage(soccerBall.z / 29.0f);
 							}
 						} 					 
 					} 

@@ -150,7 +150,6 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Clamp01(float f) { return Math.Max(0, Math.Min(1, f)); }
 
         /// <summary> Goes from 0 up to length and back as t grows. </summary>
