@@ -8,12 +8,12 @@ public class Candy : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Dispatcher.AddListener("OnMachineInit", KillMe);
+        Dispatcher.AddListener(ServoArmServer.kOnMachineInit, KillMe);
     }
 
     private void KillMe()
     {
-        Dispatcher.RemoveListener("OnMachineInit", KillMe);
+        Dispatcher.RemoveListener(ServoArmServer.kOnMachineInit, KillMe);
         shouldDie = true;
     }
 
@@ -21,7 +21,7 @@ public class Candy : MonoBehaviour
     private void OnDestroy()
     {
         if (!shouldDie)
-            Dispatcher.RemoveListener("OnMachineInit", KillMe);
+            Dispatcher.RemoveListener(ServoArmServer.kOnMachineInit, KillMe);
     }
 
     // Update is called once per frame

@@ -14,7 +14,7 @@ public class QualityChecker : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Dispatcher.AddListener("OnMachineInit", ResetErrors);
+        Dispatcher.AddListener(ServoArmServer.kOnMachineInit, ResetErrors);
         Dispatcher.AddListener(kOnQualityError, ErrorUpdate);
         ResetErrors();
         StartCoroutine(BlinkLight());
