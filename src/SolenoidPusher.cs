@@ -27,36 +27,36 @@ public class SolenoidPusher : OutputDevice
 	
 	private void Start()
 	{
-		StartCoroutine(PositionTracker());
+		StartCoroutine(MovePosition());
 	}
 
-	IEnumerator PositionTracker()
+	IEnumerator MovePosition()
 	{
-		Vector3 angles = Vector3.zero;
+		Vector3 position = Vector3.zero;
 		while(true)
 		{
 			if(shouldReset)
 			{
 				currentPosition = 0f;
 				pwmValue = 0;
-				angles = Vector3.zero;
-				angles[movementAxis] = minPosition + (currentPosition * (maxPosition - minPosition));
-				childPusher.localPosition = angles;
+				position = Vector3.zero;
+				position[movementAxis] = minPosition + (currentPosition * (maxPosition - minPosition));
+				childPusher.localPosition = position;
 				shouldReset = false;
 			}
 			// The target fraction is pwmValue/255. For example, 255 drives the pusher to 1, which
 			// is 0.1 along the axis with the default limits.
 			if (currentPosition != pwmUnit)
 			{
-				angles = Vector3.zero;
+				position = Vector3.zero;
 				float max = maxVelocity * Time.deltaTime;
 				float diff = Mathf.Abs(currentPosition - pwmUnit);
 				// The step is limited to the remaining distance, so the pusher stops exactly at
 				// the target.
 				float clampedMax = Mathf.Min(max, diff);
 				currentPosition += clampedMax * ((currentPosition > pwmUnit) ? -1 : 1);
-				angles[movementAxis] = minPosition + (currentPosition * (maxPosition - minPosition));
-				childPusher.localPosition = angles;
+				position[movementAxis] = minPosition + (currentPosition * (maxPosition - minPosition));
+				childPusher.localPosition = position;
 			}
 			yield return null;
 		}
