@@ -49,9 +49,6 @@ public class SliderArmAndTextUpdater : MonoBehaviour
 		}
 		else
 		{
-			targetText.text = originalText + mainSlider.value.ToString();
-			// This assignment replaces the previous line's text, so the label ends up showing the
-			// servo position.
 			targetText.text = originalText + myServo.currentPosition.ToString();
 		}
 	}
